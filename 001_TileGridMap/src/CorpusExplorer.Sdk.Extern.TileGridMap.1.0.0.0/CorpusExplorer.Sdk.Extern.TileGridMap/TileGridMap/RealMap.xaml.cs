@@ -1,0 +1,214 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+
+namespace CorpusExplorer.Sdk.Extern.TileGridMap
+{
+  /// <summary>
+  /// Interaktionslogik für RealMap.xaml
+  /// </summary>
+  public partial class RealMap
+  {
+    /// <summary>
+    /// The dic
+    /// </summary>
+    private readonly Dictionary<string, UIElement> _dic =
+      new Dictionary<string, UIElement>();
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="RealMap"/> class.
+    /// </summary>
+    public RealMap()
+    {
+      this.InitializeComponent();
+      this.BuildDictionary(this.g5838);
+    }
+    /// <summary>
+    /// Gets all country alpha2.
+    /// </summary>
+    public IEnumerable<string> AllCountryAlpha2 => this._dic.Keys;
+    /// <summary>
+    /// Gets or sets the no country.
+    /// </summary>
+    public Brush NoCountry
+    {
+      get => this.worldmap.Background;
+      set => this.worldmap.Background = value;
+    }
+    /// <summary>
+    /// Gets the country grid.
+    /// </summary>
+    /// <param name="alpha2">The alpha2.</param>
+    /// <returns></returns>
+    public UIElement GetCountryGrid(string alpha2)
+    {
+      var grid = this._dic[alpha2.ToLower()];
+      return grid;
+    }
+    /// <summary>
+    /// Sets the all country background.
+    /// </summary>
+    /// <param name="brush">The brush.</param>
+    public void SetAllCountryBackground(Brush brush)
+    {
+      foreach (var pair in this._dic)
+      {
+        if (pair.Value is Path)
+        {
+          var p = pair.Value as Path;
+          p.Fill = brush;
+          p.StrokeThickness = 0.3;
+          p.Stroke = new SolidColorBrush(Colors.Black);
+        }
+
+        if (pair.Value is Canvas)
+        {
+          this.SetCanvasFill(pair.Value as Canvas, brush);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Sets the country background.
+    /// </summary>
+    /// <param name="alpha2">The alpha2.</param>
+    /// <param name="brush">The brush.</param>
+    public void SetCountryBackground(string alpha2, Brush brush)
+    {
+      alpha2 = alpha2.ToLower();
+      if (!this._dic.ContainsKey(alpha2))
+      {
+        return;
+      }
+      var e = this._dic[alpha2];
+      if (e is Path)
+      {
+        ((Path)e).Fill = brush;
+      }
+
+      if (e is Canvas)
+      {
+        this.SetCanvasFill(e as Canvas, brush);
+      }
+    }
+
+    public void SetCountryBackground(IEnumerable<string> alpha2, Brush brush)
+    {
+      foreach (var s in alpha2)
+      {
+        this.SetCountryBackground(s.ToLower(), brush);
+      }
+    }
+    /// <summary>
+    /// Sets the country value.
+    /// </summary>
+    /// <param name="alpha2">The alpha2.</param>
+    /// <param name="value">The value.</param>
+    public void SetCountryValue(string alpha2, double value)
+    {
+      alpha2 = alpha2.ToLower();
+      if (!this._dic.ContainsKey(alpha2))
+      {
+        return;
+      }
+      var e = this._dic[alpha2];
+      if (e is Path)
+      {
+        ((MapToolTip)((Path)e).ToolTip).Value = value.ToString();
+      }
+
+      if (e is Canvas)
+      {
+        ((MapToolTip)((Canvas)e).ToolTip).Value = value.ToString();
+      }
+    }
+
+    #region Private Method(s)
+    /// <summary>
+    /// Builds up dictionary of all grids
+    /// </summary>
+    /// <param name="canvas">Current canvas</param>
+    private void BuildDictionary(Canvas canvas)
+    {
+      foreach (var t in canvas.Children)
+      {
+        if (t is Canvas)
+        {
+          var xt = t as Canvas;
+          if (!string.IsNullOrEmpty(xt.Name) &&
+              xt.Name.Length == 2)
+          {
+            this._dic.Add(xt.Name, xt);   
+            xt.ToolTip =
+              new MapToolTip
+              {
+                Label = xt.Name,
+                Value = ""
+              };
+          }
+          this.BuildDictionary(xt);
+        }
+        else if (t is Path)
+        {
+          var xp = t as Path;
+          if (!string.IsNullOrEmpty(xp.Name) &&
+              xp.Name.Length == 2)
+          {
+            xp.ToolTip =
+              new MapToolTip
+              {
+                Label = xp.Name,
+                Value = ""
+              };
+            xp.StrokeThickness = 0.3;
+            xp.Stroke = new SolidColorBrush(Colors.Black);
+            this._dic.Add(xp.Name, xp);
+          }
+        }
+      }
+    }
+    #endregion
+
+    private void SetCanvasFill(Canvas canvas, Brush brush)
+    {
+      foreach (var o in canvas.Children)
+      {
+        if (o is Canvas)
+        {
+          this.SetCanvasFill((Canvas)o, brush);
+        }
+
+        if (o is Path)
+        {
+          (o as Path).Fill = brush;
+          (o as Path).StrokeThickness = 0.3;
+          (o as Path).Stroke = new SolidColorBrush(Colors.Black);
+        }
+      }
+    }
+
+    private void UserControl_Loaded(object sender, RoutedEventArgs e)
+    {
+      this.ZoomSlider.Value = 0.8;
+    }
+
+    private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
+    {
+      var scaleX = e.NewSize.Width - e.PreviousSize.Width;
+      var scaleY = e.NewSize.Height - e.PreviousSize.Height;
+
+      var scale = scaleY < scaleX
+        ? scaleY / e.PreviousSize.Height
+        : scaleX / e.PreviousSize.Width;
+
+      if (double.IsInfinity(scale) || double.IsNaN(scale))
+      {
+        return;
+      }
+
+      this.ZoomSlider.Value += ZoomSlider.Value * scale;
+    }
+  }
+}
