@@ -14,8 +14,8 @@ namespace DotNetKorAPClient
         private static RestClientOptions _options = new RestClientOptions();
 
         private static RestClient _client = new RestClient(_options);
-        private static string _baseUrlOwid = "https://www.owid.de/api/oauth2";
-        private static string _baseUrlKorAP = "https://korap.ids-mannheim.de/api/v1.0";
+        private static string _baseUrlOwid = Environment.GetEnvironmentVariable("OWID_OAUTH2_URL") ?? "https://www.owid.de/api/oauth2";
+        private static string _baseUrlKorAP = Environment.GetEnvironmentVariable("KORAP_API_URL") ?? "https://korap.ids-mannheim.de/api/v1.0";
 
         private string _authUrl;
         private string _authState;
