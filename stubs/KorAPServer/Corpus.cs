@@ -92,16 +92,15 @@ namespace KorAPServer
                         where text.Tokens[position].Get(foundry, layer) == key
                         select (text, position)).ToList();
 
+            var before = window.Success ? int.Parse(window.Groups[1].Value) : int.MaxValue;
+            var after = window.Success ? int.Parse(window.Groups[2].Value) : int.MaxValue;
             var matches = new JArray();
 
             foreach (var (text, position) in hits.Skip((page - 1) * ItemsPerPage).Take(ItemsPerPage))
             {
                 var sentence = text.Tokens[position].Sentence;
-                var from = window.Success ? Math.Max(0, position - int.Parse(window.Groups[1].Value)) : 0;
-                var left = text.Tokens.Skip(from).Take(position - from)
-                    .Where(x => window.Success || x.Sentence == sentence);
-                var right = text.Tokens.Skip(position + 1).Take(window.Success ? int.Parse(window.Groups[2].Value) : int.MaxValue)
-                    .Where(x => window.Success || x.Sentence == sentence);
+                var left = text.Tokens.Take(position).Skip(position - before).Where(x => window.Success || x.Sentence == sentence);
+                var right = text.Tokens.Skip(position + 1).Take(after).Where(x => window.Success || x.Sentence == sentence);
 
                 var match = text.Json(position, position + 1);
                 match["hasSnippet"] = true;
@@ -149,7 +148,7 @@ namespace KorAPServer
             if (text == null || start >= end || end > text.Tokens.Count)
                 throw new KeyNotFoundException("Unknown text or range");
 
-            var layers = new[] { "l", "p" }.Where(x => foundry == "*" || foundry == "tt").ToList();
+            var layers = foundry == "*" || foundry == "tt" ? new[] { "l", "p" } : new string[0];
             var tokens = text.Tokens.Skip(start).Take(end - start).Select(token =>
                 string.Concat(layers.Select(x => $"<span title=\"tt/{x}:{token.Get("tt", x)}\">"))
                 + token.Word + string.Concat(layers.Select(x => "</span>")));
