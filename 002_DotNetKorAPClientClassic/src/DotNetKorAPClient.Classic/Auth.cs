@@ -66,7 +66,7 @@ namespace DotNetKorAPClient
                 Verb = "open"
             };
 
-            Process.Start(startInfo).WaitForExit();
+            Process.Start(startInfo)?.WaitForExit();
 
             auth.SignIn();
 

@@ -55,7 +55,7 @@ namespace DotNetKorAPClient
             if (page < 1)
                 throw new Exception("Page out of range (page < 1)");
             
-            if (MaxPages > -1 && page > MaxPages)
+            if (MaxPages > -1 && page > Math.Max(MaxPages, 1))
                 throw new Exception("Page out of range (page > MaxPages)");
 
             var url = _urlBase + $"&cutoff={page != 1}&page={page}";

@@ -37,5 +37,15 @@ namespace DotNetKorAPClient.Tests
             Assert.Equal(20, drawn.Distinct().Count());
             Assert.True(drawn.Select(id => pageOf[id]).Distinct().Count() > 1);
         }
+
+        [Fact]
+        public void FisherYates_ReturnsTheAvailableHitsWhenThereAreFewerThanCount()
+        {
+            var auth = _standIn.SignIn("tester");
+            var search = KwicSearch.Create(auth, "Hund", QueryLanguage.poliqarp);
+
+            Assert.Equal(search.TotalResults, new FisherYatesSamplerStrategy(search).GetMatchInfos(10).Select(Id).Distinct().Count());
+            Assert.Empty(new FisherYatesSamplerStrategy(KwicSearch.Create(auth, "Katze", QueryLanguage.poliqarp)).GetMatchInfos(3));
+        }
     }
 }

@@ -23,7 +23,7 @@ namespace DotNetKorAPClient.Sampler
             var rnd = new Random();
             int randomIndex;
 
-            for (int i = idList.Count; i > -1; i--)
+            for (int i = idList.Count; i > 0; i--)
             {
                 randomIndex = rnd.Next(0, i);
                 idList.Add(idList[randomIndex]);
@@ -32,7 +32,7 @@ namespace DotNetKorAPClient.Sampler
 
             List<int> pickIndexList = new List<int>();
 
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < count && idList.Count > 0; i++)
             {
                 randomIndex = rnd.Next(0, idList.Count);
                 pickIndexList.Add(idList[randomIndex]);
