@@ -44,8 +44,7 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
     /// <returns></returns>
     public UIElement GetCountryGrid(string alpha2)
     {
-      var grid = this._dic[alpha2.ToLower()];
-      return grid;
+      return this._dic[alpha2.ToLower()];
     }
     /// <summary>
     /// Sets the all country background.
@@ -55,17 +54,16 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
     {
       foreach (var pair in this._dic)
       {
-        if (pair.Value is Path)
+        if (pair.Value is Path p)
         {
-          var p = pair.Value as Path;
           p.Fill = brush;
           p.StrokeThickness = 0.3;
           p.Stroke = new SolidColorBrush(Colors.Black);
         }
 
-        if (pair.Value is Canvas)
+        if (pair.Value is Canvas canvas)
         {
-          this.SetCanvasFill(pair.Value as Canvas, brush);
+          this.SetCanvasFill(canvas, brush);
         }
       }
     }
@@ -83,14 +81,14 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
         return;
       }
       var e = this._dic[alpha2];
-      if (e is Path)
+      if (e is Path path)
       {
-        ((Path)e).Fill = brush;
+        path.Fill = brush;
       }
 
-      if (e is Canvas)
+      if (e is Canvas canvas)
       {
-        this.SetCanvasFill(e as Canvas, brush);
+        this.SetCanvasFill(canvas, brush);
       }
     }
 
@@ -114,14 +112,14 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
         return;
       }
       var e = this._dic[alpha2];
-      if (e is Path)
+      if (e is Path path)
       {
-        ((MapToolTip)((Path)e).ToolTip).Value = value.ToString();
+        ((MapToolTip)path.ToolTip).Value = value.ToString();
       }
 
-      if (e is Canvas)
+      if (e is Canvas canvas)
       {
-        ((MapToolTip)((Canvas)e).ToolTip).Value = value.ToString();
+        ((MapToolTip)canvas.ToolTip).Value = value.ToString();
       }
     }
 
@@ -134,9 +132,8 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
     {
       foreach (var t in canvas.Children)
       {
-        if (t is Canvas)
+        if (t is Canvas xt)
         {
-          var xt = t as Canvas;
           if (!string.IsNullOrEmpty(xt.Name) &&
               xt.Name.Length == 2)
           {
@@ -150,9 +147,8 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
           }
           this.BuildDictionary(xt);
         }
-        else if (t is Path)
+        else if (t is Path xp)
         {
-          var xp = t as Path;
           if (!string.IsNullOrEmpty(xp.Name) &&
               xp.Name.Length == 2)
           {
@@ -175,16 +171,16 @@ namespace CorpusExplorer.Sdk.Extern.TileGridMap
     {
       foreach (var o in canvas.Children)
       {
-        if (o is Canvas)
+        if (o is Canvas child)
         {
-          this.SetCanvasFill((Canvas)o, brush);
+          this.SetCanvasFill(child, brush);
         }
 
-        if (o is Path)
+        if (o is Path path)
         {
-          (o as Path).Fill = brush;
-          (o as Path).StrokeThickness = 0.3;
-          (o as Path).Stroke = new SolidColorBrush(Colors.Black);
+          path.Fill = brush;
+          path.StrokeThickness = 0.3;
+          path.Stroke = new SolidColorBrush(Colors.Black);
         }
       }
     }
