@@ -69,7 +69,6 @@ namespace DotNetKorAPClient.Model.KwicPageInfo
                 var spans = Snippet
                     .Replace("</span>", "")
                     .Replace("<span class=\"more\">", "")
-                    .Replace("<span class=\"more\">", "")
                     .Replace("<span class=\"context-left\">", "")
                     .Replace("<span class=\"match\">", "")
                     .Replace("<span class=\"context-right\">", "")
